@@ -332,8 +332,7 @@ namespace DevelopAddin
 					// through the catch below.
 					fl.Length=Convert.ToInt32(dr["LENGTH"]);
 					fl.DataType=dr["TYPE_NAME"].ToString();
-					// Remark is filled from TABLE_QUALIFIER.
-					fl.Remark=dr["TABLE_QUALIFIER"].ToString();
+					fl.Remark=dr["REMARKS"].ToString();
 					fls.Add(fl);
 				}
 				Entity entity=new Entity();

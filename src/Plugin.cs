@@ -8,6 +8,89 @@ using Microsoft.Office.Core;
 namespace DevelopAddin
 {
 	/// <summary>
+	/// The object for implementing an Add-in: Visual Studio creates it and calls it
+	/// </summary>
+	/// <seealso class='IDTExtensibility2' />
+	[System.Runtime.InteropServices.ProgId("DevelopAddin.Connect")]
+	public class Connect : Object, Extensibility.IDTExtensibility2, IDTCommandTarget
+	{
+		private _DTE applicationObject;
+		private AddIn addInInstance;
+		private frmMain mainForm=null;
+
+		/// <summary>
+		/// Keeps the host and the add-in; on UI setup puts the two commands on the Tools menu
+		/// </summary>
+		public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref System.Array custom)
+		{
+			this.applicationObject = (_DTE)application;
+			this.addInInstance = (AddIn)addInInst;
+			if(connectMode == Extensibility.ext_ConnectMode.ext_cm_UISetup)
+			{
+				CommandBar commandBar = ((_CommandBars)this.applicationObject.CommandBars)["Tools"];
+				this.AddCommand(commandBar, "frmMain", "生成实体类", "从数据库表生成实体类文件");
+				this.AddCommand(commandBar, "frmConnString", "设定数据库连接字符串", "设定数据库连接字符串");
+			}
+		}
+
+		private void AddCommand(CommandBar commandBar, string name, string buttonText, string tooltip)
+		{
+			object[] contextGUIDS = new object[] { };
+			Command command = this.applicationObject.Commands.AddNamedCommand(this.addInInstance, name, buttonText, tooltip, true, 59, ref contextGUIDS, (int)vsCommandStatus.vsCommandStatusSupported+(int)vsCommandStatus.vsCommandStatusEnabled);
+			command.AddControl(commandBar, 1);
+		}
+
+		public void OnDisconnection(Extensibility.ext_DisconnectMode disconnectMode, ref System.Array custom)
+		{
+		}
+
+		public void OnAddInsUpdate(ref System.Array custom)
+		{
+		}
+
+		public void OnStartupComplete(ref System.Array custom)
+		{
+		}
+
+		public void OnBeginShutdown(ref System.Array custom)
+		{
+		}
+
+		/// <summary>
+		/// Both commands are always supported and enabled
+		/// </summary>
+		public void QueryStatus(string commandName, vsCommandStatusTextWanted neededText, ref vsCommandStatus status, ref object commandText)
+		{
+			if(commandName == "DevelopAddin.Connect.frmMain" || commandName == "DevelopAddin.Connect.frmConnString")
+			{
+				status = vsCommandStatus.vsCommandStatusSupported|vsCommandStatus.vsCommandStatusEnabled;
+			}
+		}
+
+		/// <summary>
+		/// Shows the main form (one for the session) or the connection string dialog
+		/// </summary>
+		public void Exec(string commandName, vsCommandExecOption executeOption, ref object varIn, ref object varOut, ref bool handled)
+		{
+			if(commandName == "DevelopAddin.Connect.frmMain")
+			{
+				if(this.mainForm == null)
+				{
+					this.mainForm = new frmMain();
+					this.mainForm.DTE = this.applicationObject;
+				}
+				this.mainForm.Show();
+				handled = true;
+			}
+			else if(commandName == "DevelopAddin.Connect.frmConnString")
+			{
+				new frmConnString().ShowDialog();
+				handled = true;
+			}
+		}
+	}
+
+	/// <summary>
 	/// Dialog to set the database connection string
 	/// </summary>
 	public class frmConnString : System.Windows.Forms.Form
