@@ -27,7 +27,7 @@ namespace DevelopAddin
 		/// </summary>
 		public string GetInstallLocation()
 		{
-			return Path.GetDirectoryName(typeof(Common).Assembly.Location)+Path.DirectorySeparatorChar;
+			return Path.GetDirectoryName(new Uri(typeof(Common).Assembly.CodeBase).LocalPath)+Path.DirectorySeparatorChar;
 		}
 
 		public string GetConnectionString()
