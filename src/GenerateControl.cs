@@ -132,11 +132,12 @@ namespace DevelopAddin
 		/// <param name="destFileName"></param>
 		public static void TransferToXml(string sourceFileName,string xsltFileName,string destFileName)
 		{
+			XmlTextWriter _writer=null;
 			try
 			{
-				// The destination file is overwritten if it exists, and the writer stays open when
-				// the transform throws.
-				XmlTextWriter _writer =new XmlTextWriter(destFileName,System.Text.Encoding.GetEncoding("UTF-8"));
+				// The destination file is overwritten if it exists; the writer is closed when the
+				// transform throws.
+				_writer =new XmlTextWriter(destFileName,System.Text.Encoding.GetEncoding("UTF-8"));
 
 				_writer.Formatting = Formatting.Indented;//格式控制
    
@@ -152,6 +153,7 @@ namespace DevelopAddin
 			}
 			catch(Exception ex)
 			{
+				if(_writer!=null)_writer.Close();
 				throw ex;
 			}
 		}
@@ -343,9 +345,7 @@ namespace DevelopAddin
 			}
 			catch(Exception ex)
 			{
-				// Any failure gives an empty string instead of an exception, so callers must treat
-				// "" as an error.
-				return "";
+				throw ex;
 			}
 		}
 	}

@@ -417,7 +417,15 @@ namespace DevelopAddin
 				return;
 			}
 
-			this.txtXml.Text=GenerateControl.GetClassSourceCode(this.chkTable.SelectedItem.ToString());
+			try
+			{
+				this.txtXml.Text=GenerateControl.GetClassSourceCode(this.chkTable.SelectedItem.ToString());
+			}
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+				return;
+			}
 			/*********** Generate Code *****************/
 			CreateFile();
 			/*********** Generate Code *****************/
@@ -520,7 +528,7 @@ namespace DevelopAddin
 			catch(System.Runtime.InteropServices.COMException ex)
 			{
 				// COM error codes map to "file already exists" and "no project to insert into";
-				// other COM errors and all other exceptions are dropped without a message.
+				// other COM errors and all other exceptions show their own message.
 				if(ex.ErrorCode==-2147024816)
 				{
 					MessageBox.Show("文件已经存在！");
@@ -529,8 +537,15 @@ namespace DevelopAddin
 				{
 					MessageBox.Show("没有要插入的工程！");
 				}
+				else
+				{
+					MessageBox.Show(ex.Message);
+				}
 			}
-			catch{}
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+			}
 		}
 
 		private void cmdCreate_Click(object sender, System.EventArgs e)
