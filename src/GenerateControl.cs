@@ -125,7 +125,7 @@ namespace DevelopAddin
 			}
 		}
 		/// <summary>
-		/// TransferToXmls
+		/// TransferToXml
 		/// </summary>
 		/// <param name="sourceFileName"></param>
 		/// <param name="xsltFileName"></param>
@@ -144,11 +144,11 @@ namespace DevelopAddin
 				_writer.Indentation=4; 
             
 				//加载XSLT
-				System.Xml.Xsl.XslTransform _xslCompiledTransform =new XslTransform();
-				_xslCompiledTransform.Load(xsltFileName);
+				System.Xml.Xsl.XslTransform _xslTransform =new XslTransform();
+				_xslTransform.Load(xsltFileName);
 				//定义文档源
 				System.Xml.XPath.XPathDocument xpathDoc =new XPathDocument(sourceFileName);   
-				_xslCompiledTransform.Transform(xpathDoc,null,_writer);
+				_xslTransform.Transform(xpathDoc,null,_writer);
 				_writer.Close();
 			}
 			catch(Exception ex)
@@ -169,12 +169,12 @@ namespace DevelopAddin
 			try
 			{
 				System.Xml.XmlElement xmlRoot;
-				System.Xml.XPath.XPathNavigator xpathNavigat;
+				System.Xml.XPath.XPathNavigator xpathNavigator;
 				xmlRoot = document.DocumentElement;
-				xpathNavigat = xmlRoot.CreateNavigator();
+				xpathNavigator = xmlRoot.CreateNavigator();
 				StringWriter _writer =new StringWriter();
 				// The transform starts at the root element navigator, not the document node.
-				xslt.Transform(xpathNavigat,null,_writer);	
+				xslt.Transform(xpathNavigator,null,_writer);	
 				string SourceCode=_writer.ToString();
 				_writer.Close();
 				// The same encoding name swap as in DataSerializer is applied to the generated
@@ -239,13 +239,13 @@ namespace DevelopAddin
 				System.Xml.XmlDocument doc=new XmlDocument();
 				doc.LoadXml(textbox);
 				
-				System.Xml.Xsl.XslTransform _xslCompiledTransform =new XslTransform();
+				System.Xml.Xsl.XslTransform _xslTransform =new XslTransform();
 				foreach(string arrname in path)
 				{
 					// Template paths are relative to the install location, and one transform
 					// object is reloaded for each template.
-					_xslCompiledTransform.Load(Common.Instance().GetInstallLocation()+arrname);
-					code=TransferToXml(doc,_xslCompiledTransform).Trim();
+					_xslTransform.Load(Common.Instance().GetInstallLocation()+arrname);
+					code=TransferToXml(doc,_xslTransform).Trim();
 					// Placeholders are replaced only when a namespace was found; with a null
 					// namespace both "(namespace)" and "(filename)" stay in the output.
 					if(namespacestr!=null)
