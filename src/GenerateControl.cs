@@ -340,8 +340,7 @@ namespace DevelopAddin
 				Entity entity=new Entity();
 				entity.EntityTypeName=tablename;
 				entity.FieldsList=fls;
-				string data=GenerateControl.DataSerializer(entity);
-				return data;
+				return GenerateControl.DataSerializer(entity);
 			}
 			catch(Exception ex)
 			{

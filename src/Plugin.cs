@@ -493,14 +493,9 @@ namespace DevelopAddin
 			{
 				string prepath="Web 项目项\\类";
 				string suffix=".cs";
-				string xsltName="ToEntityClass";
 
-				string path="";
-				string file="";
-				string s=this.chkTable.SelectedItem.ToString();
-				// path and file are empty, so the file name is just the table name, for example
-				// "Orders" gives "Orders.cs".
-				string filename=path+s+file;
+				// The file name is the table name, for example "Orders" gives "Orders.cs".
+				string filename=this.chkTable.SelectedItem.ToString();
 				GenerateCode(filename);
 				string VSName=filename+suffix;
 				// AddNewItem opens the new file as the active document, which the paste below
